@@ -13,7 +13,8 @@ namespace WhyAutoReg.Tests
     {
         private const string RegFile = @"C:\whyreg.txt";
         private const string DefaultDb = @"C:\Program Files\EVMETOR\hbposv10\whyhelper\wxsfcfg.db";
-        private static readonly string LogFile = Path.Combine(TestFiles.BinDir, "Log\\Log" + DateTime.Now.ToString("yyyyMMdd") + ".txt");
+        private static readonly string LogName = "Log\\Log" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
+        private static readonly string LogFile = Path.Combine(TestFiles.BinDir, LogName);
 
         /// <summary>Writes the registration file, runs the program and gives what it logged.</summary>
         private static string Register(string workDir, string line, string desktop = null)
@@ -100,6 +101,25 @@ namespace WhyAutoReg.Tests
                 }
                 TestFiles.Run("bash", script + " --remove", work);
             }
+        }
+
+        [Fact]
+        public void AnUnhandledErrorIsLogged()
+        {
+            string app = TestFiles.NewFolder(), work = TestFiles.NewFolder(), log = Path.Combine(app, LogName);
+            foreach (string file in new[] { "WhyAutoReg.exe", "System.Data.SQLite.dll", "libe_sqlite3.so" })
+                File.Copy(Path.Combine(TestFiles.BinDir, file), Path.Combine(app, file));
+            File.WriteAllText(Path.Combine(app, "ConfigApp.xml"), "<products><product");
+            File.WriteAllText(Path.Combine(work, RegFile), "127.0.0.1,1433,hbposv10db,SQL2008,hbposv10,,");
+
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "WhyAutoReg.exe") + "\"") { WorkingDirectory = work, UseShellExecute = false };
+            using (var process = Process.Start(info))
+            {
+                // The error leaves the window open, as it would on Windows.
+                try { WaitFor(() => File.Exists(log) && File.ReadAllText(log).Contains("XmlException")); }
+                finally { process.Kill(); }
+            }
+            Assert.Contains("出现应用程序未处理的异常", File.ReadAllText(log));
         }
     }
 }
