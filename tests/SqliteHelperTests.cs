@@ -60,6 +60,12 @@ namespace WhyAutoReg.Tests
             Assert.Equal(1, table.Rows.Count);
             Assert.Equal("10.0.0.1", table.Rows[0]["db_ip"]);
             Assert.Null(_helper.GetSingle("select db_ip from wxsfcfg where db_ip='none'", null));
+            using (SQLiteDataReader reader = _helper.GetReader("select db_ip from wxsfcfg where db_ip=@ip", new SQLiteParameter("@ip", "10.0.0.2")))
+            {
+                Assert.True(reader.Read());
+                Assert.Equal("10.0.0.2", reader.GetString(0));
+                Assert.False(reader.Read());
+            }
         }
     }
 }
