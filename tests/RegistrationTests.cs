@@ -112,8 +112,7 @@ namespace WhyAutoReg.Tests
             File.WriteAllText(Path.Combine(app, "ConfigApp.xml"), "<products><product");
             File.WriteAllText(Path.Combine(work, RegFile), "127.0.0.1,1433,hbposv10db,SQL2008,hbposv10,,");
 
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "WhyAutoReg.exe") + "\"") { WorkingDirectory = work, UseShellExecute = false };
-            using (var process = Process.Start(info))
+            using (var process = TestFiles.Start("mono", "\"" + Path.Combine(app, "WhyAutoReg.exe") + "\"", work))
             {
                 // The error leaves the window open, as it would on Windows.
                 try { WaitFor(() => File.Exists(log) && File.ReadAllText(log).Contains("XmlException")); }

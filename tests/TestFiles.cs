@@ -27,11 +27,16 @@ namespace WhyAutoReg.Tests
             return helper;
         }
 
-        public static void Run(string file, string arguments, string workDir, string desktop = null)
+        public static Process Start(string file, string arguments, string workDir, string desktop = null)
         {
             var info = new ProcessStartInfo(file, arguments) { WorkingDirectory = workDir, UseShellExecute = false };
             if (desktop != null) info.EnvironmentVariables["XDG_DESKTOP_DIR"] = desktop;
-            using (var process = Process.Start(info))
+            return Process.Start(info);
+        }
+
+        public static void Run(string file, string arguments, string workDir, string desktop = null)
+        {
+            using (var process = Start(file, arguments, workDir, desktop))
             {
                 Assert.True(process.WaitForExit(60000), file + " " + arguments);
                 Assert.Equal(0, process.ExitCode);
