@@ -28,10 +28,10 @@ namespace WhyAutoReg {
             string appPath = "";
             Microsoft.Win32.RegistryKey reg = null;
             if (Environment.Is64BitOperatingSystem) {
-                reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\EVMETOR\hbpos\" + "10.0", true);
+                reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\EVMETOR\hbpos\" + "10.0");
             }
             else {
-                reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\EVMETOR\hbpos\" + "10.0", true);
+                reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\EVMETOR\hbpos\" + "10.0");
             }
 
             //若无返回空
