@@ -14,7 +14,7 @@ namespace WhyAutoReg
         /// <param name="filePath"></param>
         /// <returns></returns>
         [DllImport("kernel32")]
-        private static extern long WritePrivateProfileString(string strSection, string strKey,
+        private static extern int WritePrivateProfileString(string strSection, string strKey,
            string strVal, string strFilePath);
 
         /// <summary>

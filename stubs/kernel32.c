@@ -85,7 +85,7 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
     return (int)len;
 }
 
-long WritePrivateProfileString(const char *section, const char *key, const char *value, const char *path)
+int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *path)
 {
     char *text = read_file(path);
     const char *line = NULL, *line_end = NULL, *section_end = NULL;
