@@ -37,15 +37,17 @@ namespace WhyAutoReg
 		/// <returns></returns>
         public static bool TestLite(string strConn)
         {
-            SQLiteConnection conn = new SQLiteConnection(strConn);
-            conn.Open();
-            if (conn.State == ConnectionState.Open)
+            using (SQLiteConnection conn = new SQLiteConnection(strConn))
             {
-                return true;
-            }
-            else 
-            {
-                return false;
+                conn.Open();
+                if (conn.State == ConnectionState.Open)
+                {
+                    return true;
+                }
+                else 
+                {
+                    return false;
+                }
             }
         }
 		
