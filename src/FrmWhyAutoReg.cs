@@ -207,7 +207,7 @@ namespace WhyAutoReg
                 var wDir = ConfigBll.GetAppPath();
                 var wPath = Path.Combine(wDir, "WxShopOfflineServerV3.exe");
                 if (!File.Exists(wPath)) return;
-                var _p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = wPath, WorkingDirectory =wDir + @"\" });
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = wPath, WorkingDirectory =wDir + @"\" });
                 Common.CreatShortCut(wPath);
             }
             catch (Exception ex)

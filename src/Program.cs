@@ -12,7 +12,6 @@ namespace WhyAutoReg
         private static void Main() {
             string appName = "WhyAutoReg";
             string mutexName = "Global\\" + appName;                            //指定为全局路径，否则程序重新调用的话，不生效
-            string processName = "思迅微会员助手自动注册程序";
 
             bool createdNewMutex = false;
             appMutex = new Mutex(true, mutexName, out createdNewMutex);         //判断进程是否存在

@@ -54,7 +54,7 @@ namespace WhyAutoReg
         public static string GetLocalSysParam(string section, string key, string def, string filePath)
         {
             StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(section, key, def, temp, 255, filePath);
+            GetPrivateProfileString(section, key, def, temp, 255, filePath);
             return temp.ToString();
         }
     }
