@@ -51,8 +51,7 @@ namespace WhyAutoReg {
 
         public DataTable SelectCfg() {
             string sqlStr = "select * from wxsfcfg";
-            DataTable dt = _posItemHelper.GetData(sqlStr);
-            return dt;
+            return _posItemHelper.GetData(sqlStr);
         }
 
         /// <summary>
@@ -67,8 +66,7 @@ namespace WhyAutoReg {
                 new SQLiteParameter("@db_inst", db_inst),
                 new SQLiteParameter("@db_name",db_name)
             };
-            DataTable dt = _posItemHelper.GetData(sqlStr, parms);
-            return dt;
+            return _posItemHelper.GetData(sqlStr, parms);
         }
 
         public void InsertCfg(wxsfcfg m) {

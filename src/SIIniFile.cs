@@ -41,8 +41,7 @@ namespace WhyAutoReg
         /// <returns></returns>
         public static long SetLocalSysParam(string section, string key, string value, string filePath)
         {
-            long result = WritePrivateProfileString(section, key, value, filePath);
-            return result;
+            return WritePrivateProfileString(section, key, value, filePath);
         }
         /// <summary>
         /// 读取本地系统参数

@@ -321,8 +321,7 @@ namespace WhyAutoReg
                     }
                     SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
                     conn.Open();
-                    int rows = cmd.ExecuteNonQuery();
-                    return rows;
+                    return cmd.ExecuteNonQuery();
                 }
                 catch (System.Data.SQLite.SQLiteException E)
                 {
