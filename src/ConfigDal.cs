@@ -7,21 +7,21 @@ using System.IO;
 
 namespace WhyAutoReg {
     public class ConfigDal {
-        private SqliteHelper _posItemHelper;
+        private SqliteHelper _liteHelper;
         public string apppath = string.Empty;
 
         #region Public Constructors
 
         public ConfigDal() {
-            _posItemHelper = new SqliteHelper();
+            _liteHelper = new SqliteHelper();
 
             apppath = CheckSetupPath();
            
             if (apppath != "") apppath += @"\whyhelper"; else apppath = @"C:\Program Files\EVMETOR\hbposv10\whyhelper";
 
             var localdbpath = apppath + @"\wxsfcfg.db";
-            _posItemHelper.ConnectString = @"Data Source=" + localdbpath + @";Emulator=True;Encoding=UTF8;";
-            _posItemHelper.LocalDbPath = localdbpath;
+            _liteHelper.ConnectString = @"Data Source=" + localdbpath + @";Emulator=True;Encoding=UTF8;";
+            _liteHelper.LocalDbPath = localdbpath;
         }
 
         public string CheckSetupPath() {
@@ -51,7 +51,7 @@ namespace WhyAutoReg {
 
         public DataTable SelectCfg() {
             string sqlStr = "select * from wxsfcfg";
-            return _posItemHelper.GetData(sqlStr);
+            return _liteHelper.GetData(sqlStr);
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace WhyAutoReg {
                 new SQLiteParameter("@db_inst", db_inst),
                 new SQLiteParameter("@db_name",db_name)
             };
-            return _posItemHelper.GetData(sqlStr, parms);
+            return _liteHelper.GetData(sqlStr, parms);
         }
 
         public void InsertCfg(wxsfcfg m) {
@@ -88,7 +88,7 @@ namespace WhyAutoReg {
                         new SQLiteParameter("@communicatetype",m.communicatetype)
                         
             };
-            _posItemHelper.ExecuteSql(strSql, parms);
+            _liteHelper.ExecuteSql(strSql, parms);
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace WhyAutoReg {
                 new SQLiteParameter("@db_name",m.db_name==null?"":m.db_name),
                 new SQLiteParameter("@phone_code",m.phone_code==null?"":m.phone_code)
             };
-            _posItemHelper.ExecuteSql(strSql, parms);
+            _liteHelper.ExecuteSql(strSql, parms);
         }
     }
 }
